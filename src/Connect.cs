@@ -29,6 +29,49 @@ namespace SolutionManager
         {
         }
 
+        /// <summary>
+        /// Implements the OnConnection method of the IDTExtensibility2 interface.
+        /// Receives notification that the Add-in is being loaded, and on the first
+        /// (UI setup) load places the Solution Manager command on the Tools menu.
+        /// </summary>
+        public void OnConnection(object application, ext_ConnectMode connectMode, object addInInst, ref Array custom)
+        {
+            _applicationObject = (DTE2)application;
+            _addInInstance = (AddIn)addInInst;
+
+            if (connectMode == ext_ConnectMode.ext_cm_UISetup)
+            {
+                object[] contextGuids = new object[] { };
+                Commands2 commands = (Commands2)_applicationObject.Commands;
+                Microsoft.VisualStudio.CommandBars.CommandBar menuBarCommandBar = ((CommandBars)_applicationObject.CommandBars)["MenuBar"];
+                CommandBarPopup toolsPopup = (CommandBarPopup)menuBarCommandBar.Controls["Tools"];
+
+                try
+                {
+                    // The full name of the command becomes "SolutionManager.Connect.SolutionManager".
+                    Command command = commands.AddNamedCommand2(_addInInstance,
+                                                                "SolutionManager",
+                                                                "Solution Manager",
+                                                                "Shows the Solution Manager window.",
+                                                                true,
+                                                                59,
+                                                                ref contextGuids,
+                                                                (int)vsCommandStatus.vsCommandStatusSupported + (int)vsCommandStatus.vsCommandStatusEnabled,
+                                                                (int)vsCommandStyle.vsCommandStylePictAndText,
+                                                                vsCommandControlType.vsCommandControlTypeButton);
+
+                    if (command != null && toolsPopup != null)
+                    {
+                        command.AddControl(toolsPopup.CommandBar, 1);
+                    }
+                }
+                catch (ArgumentException)
+                {
+                    // The command already exists from an earlier load.
+                }
+            }
+        }
+
         public void OnDisconnection(ext_DisconnectMode disconnectMode, ref Array custom)
         {
         }

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Windows.Forms;
 using SolutionManager.Business.Events;
 using SolutionManager.Business.UI;
-using SolutionManager.Business.XmlHelpers;
 using SolutionManager.IO;
 using SolutionManager.Business.UI.Froms;
 using System.Drawing;
