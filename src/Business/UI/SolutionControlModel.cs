@@ -80,12 +80,9 @@ namespace SolutionManager.Business.UI
                             Solution solution = null;
                             solutions = new List<Solution>(fileCount);
 
-                            // A single SearchDirectory is shared by every solution from this
-                            // search, but it is not the directorySettings.Directory object that
-                            // gets added to the tree.
-                            SearchDirectory searchDirectory = new SearchDirectory(directorySettings.FriendlyName,
-                                                                        directorySettings.Path, 
-                                                                        directorySettings.ParentTreeNode.Name);
+                            // Every solution from this search has the directorySettings.Directory
+                            // object that gets added to the tree as its parent.
+                            SearchDirectory searchDirectory = directorySettings.Directory;
                             for (int i = 0; i < fileCount; i++)
                             {
                                 solution = new Solution(files[i], searchDirectory);
