@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
-using SolutionManager.Business.UI;
 using Xunit;
 
 namespace SolutionManager.Tests
