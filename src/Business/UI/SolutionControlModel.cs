@@ -247,8 +247,7 @@ namespace SolutionManager.Business.UI
             string directoryFolderLocation = String.Format("{0}{1}", Environment.GetFolderPath(Environment.SpecialFolder.Personal), @"\Visual Studio 2008\Addins\");
             Solutions solutions = new Solutions(directoryFolderLocation);
 
-            // Throws if _directory is null; an empty child list writes nothing and leaves the old
-            // file on disk.
+            // Throws if _directory is null; an empty child list is saved with no directories.
             solutions.SaveXmlFile(_directory.ChildDirectories);
         }
 
@@ -395,8 +394,7 @@ namespace SolutionManager.Business.UI
                         _directory.ChildDirectories.AddRange(xmlDirectories);
                     }
 
-                    // If nothing was loaded, the save below does nothing because the list is
-                    // empty.
+                    // If nothing was loaded, the file is saved again with no directories.
                     if (_directory.ChildDirectories.Count == 0)
                     {
                         SaveSolutionXmlFile();

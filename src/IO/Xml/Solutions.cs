@@ -281,23 +281,19 @@ namespace SolutionManager.IO.Xml
             if (directories != null)
             {
                 int count = directories.Count;
-                // An empty list skips the save and leaves the previous file as it was, so removing
-                // the last directory does not persist.
-                if (count > 0)
+                // An empty list is saved too, as a SolutionManager element with no directories.
+                XElement childRoot      = null;
+                XElement root           = new XElement("SolutionManager");
+
+                // Add child nodes.
+                for (int i = 0; i < count; i++)
                 {
-                    XElement childRoot      = null;
-                    XElement root           = new XElement("SolutionManager");
-
-                    // Add child nodes.
-                    for (int i = 0; i < count; i++)
-                    {
-                        childRoot = AddChildDirectory(directories[i]);
-                        root.Add(childRoot);
-                    }
-
-                    _xDocument = new XDocument(root);
-                    SaveXmlFile();
+                    childRoot = AddChildDirectory(directories[i]);
+                    root.Add(childRoot);
                 }
+
+                _xDocument = new XDocument(root);
+                SaveXmlFile();
             }
         }
         #endregion
