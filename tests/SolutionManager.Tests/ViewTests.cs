@@ -170,6 +170,22 @@ namespace SolutionManager.Tests
 
                 Assert.Equal("Virtual", host.Root.Nodes.Cast<TreeNode>().Single().Text);
                 Assert.Equal("Virtual", Host.SavedDirectories().Single().Attribute("name").Value);
+
+                // The root is passed on with its parentNode default, as the menu's handler does.
+                string saved = File.ReadAllText(Host.SolutionsFile);
+                host.View.SolutionManagerControler.RemoveDirectoryNode(host.Root, "Solution Manager");
+                Assert.Equal("Solution Manager", host.View.DirectoryTreeViewNodes.Cast<TreeNode>().Single().Text);
+                Assert.Equal("Virtual", host.Root.Nodes.Cast<TreeNode>().Single().Text);
+                Assert.Equal(saved, File.ReadAllText(Host.SolutionsFile));
+
+                host.View.SolutionManagerControler.RemoveDirectoryNode(host.Root.Nodes[0], "Solution Manager");
+                Assert.Empty(Host.SavedDirectories());
+            }
+
+            using (Host host = new Host())
+            {
+                Assert.Equal("Solution Manager", host.Root.Text);
+                Assert.Empty(host.Root.Nodes);
             }
         }
 

@@ -353,7 +353,8 @@ namespace SolutionManager.Business.UI
 
         /// <summary>
         /// The parentNode text is only checked for being non-empty; it is not used to find the
-        /// directory. The node's own parent must exist, since the node is removed from it.
+        /// directory. The node is removed from its parent, or the root from the tree; the bind that
+        /// follows puts the root back with every directory that is left.
         /// </summary>
         internal void RemoveDirectoryNode(TreeNode treeNode, string parentNode)
         {
@@ -367,7 +368,7 @@ namespace SolutionManager.Business.UI
 
                     RemoveDirectoryRecursive(searchDirectory, rootDirectories);
 
-                    treeNode.Parent.Nodes.Remove(treeNode);
+                    treeNode.Remove();
 
                     this._solutionControlModel.SaveSolutionSettings();
 
