@@ -125,7 +125,7 @@ namespace SolutionManager.Tests
 
         /// <summary>
         /// Adds a folder under the node through the tree menu's "New folder" dialog, and waits for
-        /// the list to be bound again.
+        /// the list to be bound again, answering OK to each message box that the search shows.
         /// </summary>
         public void AddFolder(TreeNode parent, string name, string path, bool search, bool searchChildren = true)
         {
@@ -151,7 +151,16 @@ namespace SolutionManager.Tests
                 this.Item("newFolderToolStripMenuItem").PerformClick();
             }
 
-            WaitFor(() => !this.Listed.Contains("Searching..."));
+            HashSet<Form> answered = new HashSet<Form>();
+            WaitFor(() =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(form => form.GetType().Name == "MessageBoxForm" && answered.Add(form)).ToArray())
+                {
+                    box.BeginInvoke(new MethodInvoker(() => box.DialogResult = DialogResult.OK));
+                }
+
+                return !this.Listed.Contains("Searching...");
+            });
         }
 
         /// <summary>

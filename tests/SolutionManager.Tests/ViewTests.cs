@@ -89,6 +89,7 @@ namespace SolutionManager.Tests
                 host.AddFolder(host.Root, "Code", _code, true);
                 host.AddFolder(host.Root, "Again", _code, true);
                 host.AddFolder(host.Root, "Empty", empty, true);
+                host.AddFolder(host.Root, "Missing", Path.Combine(empty, "missing"), true);
 
                 Assert.Equal("Code", host.Root.Nodes.Cast<TreeNode>().Single().Text);
                 Assert.Equal("Code", Host.SavedDirectories().Single().Attribute("name").Value);

@@ -53,8 +53,8 @@ namespace SolutionManager.Business.UI
         }
 
         /// <summary>
-        /// Returns null rather than an empty list when the settings are null, no .sln file is
-        /// found, or the user cancels after an error.
+        /// Returns null rather than an empty list when the settings are null, the search finds no
+        /// .sln file, or the user cancels after an error; the fallback may return an empty list.
         /// </summary>
         private List<Solution> GetSolutionsFromFileNames(IDirectorySettings directorySettings)
         {
@@ -94,11 +94,32 @@ namespace SolutionManager.Business.UI
                 catch (Exception ex)
                 {
                     DialogResult userInput = MessageBox.Show(string.Format("{0}\nWould you like to continue?", ex.Message), "File System Error", MessageBoxButtons.OKCancel);
-                    if (userInput == DialogResult.OK)
+                    // Without child search the error came from Path itself, so there is nothing
+                    // left to read.
+                    if (userInput == DialogResult.OK && directorySettings.SearchChildren)
                     {
-                        // The fallback starts with the subfolders of Path, so .sln files sitting
-                        // directly in Path are not returned on this route.
-                        solutions = FindSolutionsFilesRecursive(directorySettings, directorySettings.Path);
+                        try
+                        {
+                            // The fallback starts with the subfolders of Path, so .sln files sitting
+                            // directly in Path are read here first. An error on this route is shown
+                            // and keeps what was found before it.
+                            solutions = new List<Solution>();
+                            string[] pathFiles = Directory.GetFiles(@directorySettings.Path, "*.sln");
+                            for (int i = 0; i < pathFiles.Length; i++)
+                            {
+                                solutions.Add(new Solution(pathFiles[i], directorySettings.Directory));
+                            }
+
+                            List<Solution> childSolutions = FindSolutionsFilesRecursive(directorySettings, directorySettings.Path);
+                            if (childSolutions != null)
+                            {
+                                solutions.AddRange(childSolutions);
+                            }
+                        }
+                        catch (Exception fallbackException)
+                        {
+                            MessageBox.Show(fallbackException.Message);
+                        }
                     }
                 } // End try/catch
             }
@@ -130,14 +151,14 @@ namespace SolutionManager.Business.UI
                             int fileCount = 0;
                             for (int i = 0; i < subDirectoryCount; i++)
                             {
-                                isAllowed = this.CanAccessDirectory(subDirectories[i]);
-                                if (isAllowed)
+                                try
                                 {
-                                    try
+                                    isAllowed = this.CanAccessDirectory(subDirectories[i]);
+                                    if (isAllowed)
                                     {
                                         // Lists every file and filters by extension below, so a
-                                        // folder that throws is reported and the walk carries on
-                                        // with its siblings.
+                                        // folder that throws, or whose access rules can't be read,
+                                        // is reported and the walk carries on with its siblings.
                                         files = Directory.GetFiles(subDirectories[i]);
                                         if (files != null)
                                         {
@@ -161,10 +182,10 @@ namespace SolutionManager.Business.UI
                                             solutions.AddRange(childSolutions);
                                         }
                                     }
-                                    catch (Exception ex)
-                                    {
-                                        MessageBox.Show(ex.Message);
-                                    }
+                                }
+                                catch (Exception ex)
+                                {
+                                    MessageBox.Show(ex.Message);
                                 }
                             }
                         }
