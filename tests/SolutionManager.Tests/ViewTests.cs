@@ -246,6 +246,12 @@ namespace SolutionManager.Tests
 
                 Assert.Equal(new[] { "Other", "Virtual" }, target.Nodes.Cast<TreeNode>().Select(node => node.Text));
                 Assert.Equal("Code", Saved("Virtual").Attribute("parentname").Value);
+
+                // A node dropped on its own child stays where it is.
+                drop = tree.PointToScreen(new Point(target.Nodes[0].Bounds.X + 2, target.Nodes[0].Bounds.Y + 2));
+                Host.Raise(tree, "OnDragDrop", new DragEventArgs(new DataObject(target), 0, drop.X, drop.Y, DragDropEffects.All, DragDropEffects.Move));
+                Assert.Equal(new[] { "Other", "Virtual" }, host.Root.Nodes[0].Nodes.Cast<TreeNode>().Select(node => node.Text));
+                Assert.Equal("Solution Manager", Saved("Code").Attribute("parentname").Value);
             }
 
             using (Host host = new Host())

@@ -943,7 +943,7 @@ namespace SolutionManager.Business.UI
         /// <summary>
         /// The drop point comes in screen coordinates and is turned into tree client coordinates
         /// before the hit test. A drop on empty space, on a node from another tree, or on the
-        /// dragged node itself changes nothing.
+        /// dragged node itself or one of its descendants changes nothing.
         /// </summary>
         private void directoryTreeView_DragDrop(object sender, DragEventArgs e)
         {
@@ -956,8 +956,15 @@ namespace SolutionManager.Business.UI
                 TreeNode targetNode = ((TreeView)sender).GetNodeAt(clientPoint);
                 newNodeParent = (TreeNode)e.Data.GetData("System.Windows.Forms.TreeNode");
 
+                // Removing the dragged node would also remove a clone put under its own subtree.
+                TreeNode targetAncestor = targetNode;
+                while (targetAncestor != null && targetAncestor != newNodeParent)
+                {
+                    targetAncestor = targetAncestor.Parent;
+                }
+
                 //Make sure that both treenodes are in the same treeview (so that we do not want to move a treenode from directoryTreeView to someOtherTree)
-                if (targetNode != null && (targetNode.TreeView == newNodeParent.TreeView) && targetNode != newNodeParent)
+                if (targetNode != null && (targetNode.TreeView == newNodeParent.TreeView) && targetNode != newNodeParent && targetAncestor == null)
                 {
                     // A clone goes under the target before the original is removed. The controller
                     // gets the original node and its old parent while that parent is still set.
