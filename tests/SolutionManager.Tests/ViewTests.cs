@@ -55,6 +55,15 @@ namespace SolutionManager.Tests
                 Assert.Equal("Other", host.Root.Nodes[0].Nodes.Cast<TreeNode>().Single().Text);
                 Assert.Equal(this.CodeSolutions, host.Listed.OrderBy(path => path));
             }
+
+            XDocument saved = XDocument.Load(Host.SolutionsFile);
+            saved.Descendants("Directory").Single(directory => directory.Attribute("name").Value == "Virtual").SetAttributeValue("excluded", true);
+            saved.Save(Host.SolutionsFile);
+
+            using (Host host = new Host())
+            {
+                Assert.Equal("Code", host.Root.Nodes.Cast<TreeNode>().Single().Text);
+            }
         }
 
         [Fact]

@@ -115,13 +115,14 @@ namespace SolutionManager.IO.Xml
             SearchDirectory searchDirectory = null;
             if (childDirectoryNode != null)
             {
-                // Descendants searches every depth, so a grandchild whose parent name happens to
-                // equal this name is attached here as well.
-                var descendants = childDirectoryNode.Descendants("Directory").Where(item => item.Attribute("parentname").Value.Equals(childDirectoryNode.Attribute("name").Value));
+                // Children are written directly inside their parent, so only direct child elements
+                // are taken; a grandchild with the same parent name stays with its own parent.
+                var descendants = childDirectoryNode.Elements("Directory").Where(item => item.Attribute("parentname").Value.Equals(childDirectoryNode.Attribute("name").Value));
                 List<XElement> descendantsList = descendants.ToList();
                 searchDirectory = new SearchDirectory(childDirectoryNode.Attribute("name").Value,
                                                           childDirectoryNode.Attribute("searchroot").Value,
                                                           childDirectoryNode.Attribute("parentname").Value);
+                searchDirectory.Excluded = Convert.ToBoolean(childDirectoryNode.Attribute("excluded").Value);
 
                 int descendantsListCount = descendantsList.Count;
                 if (descendantsListCount > 0)
@@ -137,9 +138,9 @@ namespace SolutionManager.IO.Xml
                     }
                 }
 
-                // Solution elements sit inside a Solutions wrapper element, so Descendants rather
-                // than Elements is needed to reach them.
-                var solutions = childDirectoryNode.Descendants("Solution").Where(item => item.Attribute("parentname").Value.Equals(childDirectoryNode.Attribute("name").Value));
+                // Solution elements sit inside this directory's own Solutions wrapper element;
+                // those of nested directories are left to them.
+                var solutions = childDirectoryNode.Elements("Solutions").Elements("Solution").Where(item => item.Attribute("parentname").Value.Equals(childDirectoryNode.Attribute("name").Value));
                 List<XElement> solutionsList = solutions.ToList();
                 int solutionsCount = solutionsList.Count;
                 if (solutionsCount > 0)
