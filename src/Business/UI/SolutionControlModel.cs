@@ -268,13 +268,17 @@ namespace SolutionManager.Business.UI
             string directoryFolderLocation = String.Format("{0}{1}", Environment.GetFolderPath(Environment.SpecialFolder.Personal), @"\Visual Studio 2008\Addins\");
             Solutions solutions = new Solutions(directoryFolderLocation);
 
-            // Throws if _directory is null; an empty child list is saved with no directories.
-            solutions.SaveXmlFile(_directory.ChildDirectories);
+            // Nothing is saved while there is no root; an empty child list is saved with no
+            // directories.
+            if (_directory != null)
+            {
+                solutions.SaveXmlFile(_directory.ChildDirectories);
+            }
         }
 
         /// <summary>
-        /// Renames the first match at this level; the value of recursive calls is ignored, so a
-        /// match deeper down still returns false here.
+        /// Renames the first match at this level, or else the first one deeper down, and reports
+        /// whether a directory was renamed.
         /// </summary>
         private bool RenameDirectory(SearchDirectory searchDirectory, string oldName, string newName)
         {
@@ -294,9 +298,10 @@ namespace SolutionManager.Business.UI
                     }
                     
                     childDirectoryCount = searchDirectory.ChildDirectories[i].ChildDirectories.Count;
-                    if (childDirectoryCount > 0)
+                    if (childDirectoryCount > 0 && RenameDirectory(searchDirectory.ChildDirectories[i], oldName, newName))
                     {
-                        RenameDirectory(searchDirectory.ChildDirectories[i], oldName, newName);
+                        isRenamed = true;
+                        break;
                     }
                 }
             }
