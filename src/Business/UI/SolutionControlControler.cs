@@ -133,8 +133,7 @@ namespace SolutionManager.Business.UI
                             if (directory.ChildDirectories[i].Excluded)
                             {
                                 newNode.ForeColor = Color.Gray;
-                                Font itaFont = new Font("Arial", 8, FontStyle.Italic);
-                                newNode.NodeFont = itaFont;
+                                newNode.NodeFont = _excludedFont;
                             }
 
                             if (directory.ChildDirectories[i].HasChildrenDirectories)
@@ -224,8 +223,7 @@ namespace SolutionManager.Business.UI
                             {
                                 listViewItem.ForeColor = Color.Gray;
                                 listViewItem.ImageIndex = 3;
-                                Font itaFont = new Font("Arial", 8, FontStyle.Italic);
-                                listViewItem.Font = itaFont;
+                                listViewItem.Font = _excludedFont;
                             }
 
                             this._solutionControlView.SolutionListViewItems.Add(listViewItem);
@@ -267,8 +265,7 @@ namespace SolutionManager.Business.UI
                     if (directory.Excluded)
                     {
                         newNode.ForeColor = Color.Gray;
-                        Font itaFont = new Font("Arial", 8, FontStyle.Italic);
-                        newNode.NodeFont = itaFont;
+                        newNode.NodeFont = _excludedFont;
                     }
 
                     int childrenCount = directory.ChildDirectories.Count;
@@ -318,9 +315,8 @@ namespace SolutionManager.Business.UI
         }
 
         /// <summary>
-        /// The parent's node index is reused as the top-level directory index, so the solutions
-        /// list shows the directory at that position after rebinding; with no parent, index 0 is
-        /// used.
+        /// The solutions list shows the parent's solutions after rebinding when the parent is a
+        /// top-level directory; otherwise, or with no parent, those of the first one (index 0).
         /// </summary>
         internal void AddVirtualNode(IDirectorySettings directorySettings)
         {
@@ -328,7 +324,7 @@ namespace SolutionManager.Business.UI
 
             if(directorySettings.ParentTreeNode != null)
             {
-                index = directorySettings.ParentTreeNode.Index;
+                index = Math.Max(0, this._solutionControlModel.SearchDirectory.ChildDirectories.IndexOf(directorySettings.ParentTreeNode.Tag as SearchDirectory));
             }
             this._solutionControlModel.AddVirtualDirectory(directorySettings);
             BindDirectoriesAndSolutions(index);
@@ -464,6 +460,11 @@ namespace SolutionManager.Business.UI
         #endregion
 
         private TreeNode _rootNode = null;
+
+        /// <summary>
+        /// The one font that every excluded node and list item is shown in.
+        /// </summary>
+        private Font _excludedFont = new Font("Arial", 8, FontStyle.Italic);
 
         private IDirectoryControlView _directoryControlView = null;
 
