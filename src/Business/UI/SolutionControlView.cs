@@ -881,8 +881,9 @@ namespace SolutionManager.Business.UI
             }
 
             // Folder actions are enabled only while a node is selected, because each of them acts
-            // on SelectedNode.
-            EnableDesableDirectoryContextMenuButtons(directoryTreeView.SelectedNode != null);
+            // on SelectedNode. This runs on mouse down, before the click selects the node under
+            // the pointer, so that node counts as selected.
+            EnableDesableDirectoryContextMenuButtons(directoryTreeView.SelectedNode != null || directoryTreeView.GetNodeAt(e.Location) != null);
         }
 
         private void directoryTreeView_AfterExpand(object sender, TreeViewEventArgs e)
@@ -1084,6 +1085,8 @@ namespace SolutionManager.Business.UI
 
            if (listCount > 0)
            {
+               ListViewItem lastMissingItem = null;
+
                for (int i = 0; i < listCount; i++)
                {
                    // we want to make sure that all the exist
@@ -1092,11 +1095,18 @@ namespace SolutionManager.Business.UI
                    if (!fileExist)
                    {
                        MessageBox.Show(string.Format("The following Solution no longer exists and will be removed from the list.\n\"{0}\"",lstSolutions.SelectedItems[i].Text));
-                       // The second argument is true only for the last selected item. This lets
-                       // the controller finish its work once, after the whole batch.
-                       _solutionManagerControler.ExcludeSolutionNode(lstSolutions.SelectedItems[i], i == listCount - 1);
+                       // The second argument is true only for the last missing item, after the
+                       // loop. This lets the controller finish its work once, after the whole batch.
+                       if (lastMissingItem != null)
+                       {
+                           _solutionManagerControler.ExcludeSolutionNode(lastMissingItem, false);
+                       }
+
+                       lastMissingItem = lstSolutions.SelectedItems[i];
                    }
                }
+
+               _solutionManagerControler.ExcludeSolutionNode(lastMissingItem, true);
            }
        }
 
