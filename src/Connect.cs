@@ -146,12 +146,12 @@ namespace SolutionManager
             // between loads.
             const string solutionManagerTabControlGuid = "{56F3502B-C881-47CA-92C0-9E57BE7F715C}";
 
-            object applicationObject = _applicationObject.Windows as Windows2;
+            Windows2 windows = (Windows2)_applicationObject.Windows;
 
-            Assembly executingAssembly = System.Reflection.Assembly.GetExecutingAssembly();
+            Assembly executingAssembly = Assembly.GetExecutingAssembly();
             // Visual Studio hosts the control by type name from this assembly's file, so renaming
             // the class breaks window creation.
-            _window = (Window)((Windows2)applicationObject).CreateToolWindow2(_addInInstance,
+            _window = windows.CreateToolWindow2(_addInInstance,
                                                                        executingAssembly.Location,
                                                                        "SolutionManager.Business.UI.SolutionControlView",
                                                                        "Solution Manager",
