@@ -49,7 +49,7 @@ namespace SolutionManager.Business.UI
         /// </summary>
         public bool IsInitialized
         {
-            get { return _directory != null ? true : false;    }
+            get { return _directory != null; }
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace SolutionManager.Business.UI
 
                     // With AllDirectories one unreadable subfolder makes the whole call throw, and
                     // the catch below then falls back to the access-checked recursive walk.
-                    string[] files = Directory.GetFiles(@directorySettings.Path, "*.sln", option);
+                    string[] files = Directory.GetFiles(directorySettings.Path, "*.sln", option);
                     if (files != null)
                     {
                         int fileCount = files.Length;
@@ -104,7 +104,7 @@ namespace SolutionManager.Business.UI
                             // directly in Path are read here first. An error on this route is shown
                             // and keeps what was found before it.
                             solutions = new List<Solution>();
-                            string[] pathFiles = Directory.GetFiles(@directorySettings.Path, "*.sln");
+                            string[] pathFiles = Directory.GetFiles(directorySettings.Path, "*.sln");
                             for (int i = 0; i < pathFiles.Length; i++)
                             {
                                 solutions.Add(new Solution(pathFiles[i], directorySettings.Directory));
@@ -209,7 +209,7 @@ namespace SolutionManager.Business.UI
             // WindowsPrincipal below succeeds.
             appDomain.SetPrincipalPolicy(PrincipalPolicy.WindowsPrincipal);
             WindowsPrincipal principal = (WindowsPrincipal)Thread.CurrentPrincipal;
-            NTAccount currentUser = new NTAccount(principal.Identity.Name.ToString());
+            NTAccount currentUser = new NTAccount(principal.Identity.Name);
             AuthorizationRuleCollection authRuleCollection = directorySecurity.GetAccessRules(true, true, currentUser.GetType());
             foreach (FileSystemAccessRule rule in authRuleCollection)
             {
@@ -319,10 +319,9 @@ namespace SolutionManager.Business.UI
                 && !string.IsNullOrEmpty(newName))
             {
                 int childDirectoryCount = searchDirectory.ChildDirectories.Count;
-                int i;
                 if (childDirectoryCount > 0)
                 {                    
-                    for (i = 0; i < childDirectoryCount; i++)
+                    for (int i = 0; i < childDirectoryCount; i++)
                     {
                         searchDirectory.ChildDirectories[i].ParentName = newName;
                     }
