@@ -26,12 +26,12 @@ namespace SolutionManager.Business.UI
             _rootNode.Tag = newSearchDirectory;
         }
         public SolutionControlControler(IDirectoryControlView directoryControlView
-            , ISolutionControlView solutionControlModel
+            , ISolutionControlView solutionControlView
             , ISolutionManagerSettings solutionManagerSettings)
             : this()
         {
             _directoryControlView = directoryControlView;
-            _solutionControlView = solutionControlModel;
+            _solutionControlView = solutionControlView;
             _solutionManagerSettings = solutionManagerSettings;
 
             DisplayMessageInSolutionsView("Searching...");
@@ -84,9 +84,6 @@ namespace SolutionManager.Business.UI
                 else
                 {
                     directories.Remove(directoryToRemove);
-                    // Clearing the parameter only affects this local copy; the caller's reference
-                    // is unchanged.
-                    directoryToRemove = null;
                 }
             }
         }
@@ -166,7 +163,6 @@ namespace SolutionManager.Business.UI
                     if (directoryIndex < childDirectoriesCount)
                     {
                         BindSolutions(directory.ChildDirectories[directoryIndex].Solutions);
-                        directory = null;
                     }
 
                 }
@@ -308,8 +304,6 @@ namespace SolutionManager.Business.UI
 
                 this._solutionControlView.SolutionListViewItems.Add(listViewItem);
 
-                listViewItem = null;
-
                 this._solutionControlView.SolutionsListView.Enabled = false;
             }
         }
@@ -388,8 +382,7 @@ namespace SolutionManager.Business.UI
                     // Settings are saved and the list rebound only when the solution has a parent.
                     if (solution.Parent != null)
                     {
-                        if(solution.Parent != null)
-                            _solutionControlModel.SaveSolutionSettings();
+                        _solutionControlModel.SaveSolutionSettings();
 
                         if (bindSolutions)
                         {
