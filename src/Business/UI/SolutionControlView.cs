@@ -517,7 +517,7 @@ namespace SolutionManager.Business.UI
             this.directoryTreeView.AfterCollapse += new System.Windows.Forms.TreeViewEventHandler(this.directoryTreeView_AfterCollapse);
             this.directoryTreeView.AfterLabelEdit += new System.Windows.Forms.NodeLabelEditEventHandler(this.directoryTreeView_AfterLabelEdit);
             this.directoryTreeView.DragDrop += new System.Windows.Forms.DragEventHandler(this.directoryTreeView_DragDrop);
-            this.directoryTreeView.MouseDown += new System.Windows.Forms.MouseEventHandler(this.directoryTreeView_MouseClick);
+            this.directoryTreeView.MouseDown += new System.Windows.Forms.MouseEventHandler(this.directoryTreeView_MouseDown);
             this.directoryTreeView.DragEnter += new System.Windows.Forms.DragEventHandler(this.directoryTreeView_DragEnter);
             this.directoryTreeView.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.directoryTreeView_NodeMouseClick);
             this.directoryTreeView.BeforeLabelEdit += new System.Windows.Forms.NodeLabelEditEventHandler(this.directoryTreeView_BeforeLabelEdit);
@@ -574,7 +574,7 @@ namespace SolutionManager.Business.UI
         #region Implementation
 
         #region Fields
-        private bool _allDirectoryTreeNodesExpanded;
+        private bool _allDirectoryTreeNodesCollapsed;
         private DTE2 _applicationObject;
         private Window _window;
         private SolutionControlControler _solutionManagerControler;
@@ -687,11 +687,11 @@ namespace SolutionManager.Business.UI
             }
         }
 
-        public bool AllDirectoryTreeNodesExpanded
+        public bool AllDirectoryTreeNodesCollapsed
         {
             get
             {
-                return _allDirectoryTreeNodesExpanded;
+                return _allDirectoryTreeNodesCollapsed;
             }
             set
             {
@@ -704,7 +704,7 @@ namespace SolutionManager.Business.UI
                     this.directoryTreeView.ExpandAll();
                 }
 
-                _allDirectoryTreeNodesExpanded = value;
+                _allDirectoryTreeNodesCollapsed = value;
             }
         }
 
@@ -862,13 +862,13 @@ namespace SolutionManager.Business.UI
             }
         }
 
-        private void directoryTreeView_MouseClick(object sender, MouseEventArgs e)
+        private void directoryTreeView_MouseDown(object sender, MouseEventArgs e)
         {
             if(e.Button == MouseButtons.Right)
             {
                 // The flag decides which of expand and collapse is offered, so only one of the
                 // pair is visible in the menu.
-                if(_allDirectoryTreeNodesExpanded)
+                if(_allDirectoryTreeNodesCollapsed)
                 {
                     this.expandAllToolStripMenuItem.Visible = true;
                     this.collapsAllToolStripMenuItem.Visible = false;
@@ -950,31 +950,29 @@ namespace SolutionManager.Business.UI
         {
             if (e.Data.GetDataPresent("System.Windows.Forms.TreeNode", true))
             {
-                TreeNode newNodeParent = null;
-
                 Point clientPoint = new Point(e.X, e.Y);
                 clientPoint = ((TreeView)sender).PointToClient(clientPoint);
                 TreeNode targetNode = ((TreeView)sender).GetNodeAt(clientPoint);
-                newNodeParent = (TreeNode)e.Data.GetData("System.Windows.Forms.TreeNode");
+                TreeNode draggedNode = (TreeNode)e.Data.GetData("System.Windows.Forms.TreeNode");
 
                 // Removing the dragged node would also remove a clone put under its own subtree.
                 TreeNode targetAncestor = targetNode;
-                while (targetAncestor != null && targetAncestor != newNodeParent)
+                while (targetAncestor != null && targetAncestor != draggedNode)
                 {
                     targetAncestor = targetAncestor.Parent;
                 }
 
                 //Make sure that both treenodes are in the same treeview (so that we do not want to move a treenode from directoryTreeView to someOtherTree)
-                if (targetNode != null && (targetNode.TreeView == newNodeParent.TreeView) && targetNode != newNodeParent && targetAncestor == null)
+                if (targetNode != null && (targetNode.TreeView == draggedNode.TreeView) && targetNode != draggedNode && targetAncestor == null)
                 {
                     // A clone goes under the target before the original is removed. The controller
                     // gets the original node and its old parent while that parent is still set.
                     // Calling Remove first would clear Parent and detach the node.
-                    targetNode.Nodes.Add((TreeNode)newNodeParent.Clone());
+                    targetNode.Nodes.Add((TreeNode)draggedNode.Clone());
                     targetNode.Expand();
-                    _solutionManagerControler.MoveDirectoryNode(newNodeParent, newNodeParent.Parent, targetNode);
+                    _solutionManagerControler.MoveDirectoryNode(draggedNode, draggedNode.Parent, targetNode);
 
-                    newNodeParent.Remove();
+                    draggedNode.Remove();
                 }
             }
         }
@@ -1014,7 +1012,7 @@ namespace SolutionManager.Business.UI
 
        private void collapsAllToolStripMenuItem_Click(object sender, EventArgs e)
        {
-           AllDirectoryTreeNodesExpanded = true;
+           AllDirectoryTreeNodesCollapsed = true;
        }
 
        private void deleteToolStripMenuItem1_Click(object sender, EventArgs e)
@@ -1045,7 +1043,7 @@ namespace SolutionManager.Business.UI
 
        private void expandAllToolStripMenuItem_Click(object sender, EventArgs e)
        {
-           AllDirectoryTreeNodesExpanded = false;
+           AllDirectoryTreeNodesCollapsed = false;
        }
 
        private void minimizeToolStripMenuItem_Click(object sender, EventArgs e)
@@ -1060,14 +1058,11 @@ namespace SolutionManager.Business.UI
 
        private void openToolStripMenuItem1_Click(object sender, EventArgs e)
        {
-           string fileName = null;
-
            if(directoryTreeView.SelectedNode != null)
            {
-               fileName = directoryTreeView.SelectedNode.ToolTipText;
                // For a folder node the tooltip holds the directory path. Passing an empty file
                // name opens that path as is.
-               OpenContainingFolder(fileName,string.Empty);
+               OpenContainingFolder(directoryTreeView.SelectedNode.ToolTipText, string.Empty);
            }   
        }
 
@@ -1251,8 +1246,7 @@ namespace SolutionManager.Business.UI
                 {
                     // Replace removes every occurrence of the item text from the path, not just
                     // the ending. For example, "C:\Src\App.sln" with "App.sln" becomes "C:\Src\".
-                    string tmp = directoryName.Replace(fileName, string.Empty);
-                    System.Diagnostics.Process.Start("explorer.exe", tmp);
+                    System.Diagnostics.Process.Start("explorer.exe", directoryName.Replace(fileName, string.Empty));
                 }
                 else
                 {
@@ -1261,15 +1255,15 @@ namespace SolutionManager.Business.UI
             }
         }
 
-        private void SetWindowText(string title1, string title2)
+        private void SetWindowText(string nodeText, string nodeToolTip)
         {
-            if (!title1.Equals("Solution Manager"))
+            if (!nodeText.Equals("Solution Manager"))
             {
                 // Fills "Solution Manager {0} {1} {0} {2}" with the separator, node text and
                 // tooltip. For example, " -- ", "Src", "C:\Src" gives "Solution Manager  --  Src
                 // --  C:\Src". The root node gets three empty parts, so only the title and spaces
                 // remain.
-                _window.Caption = string.Format(_SolutionManagerTitle, " -- ", title1, title2);
+                _window.Caption = string.Format(_SolutionManagerTitle, " -- ", nodeText, nodeToolTip);
             }
             else
             {
